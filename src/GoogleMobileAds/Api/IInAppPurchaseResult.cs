@@ -1,0 +1,12 @@
+namespace GoogleMobileAds.Api
+{
+    /// <summary>
+    /// A completed purchase; FinishPurchase ends it once the app has handled it.
+    /// </summary>
+    public interface IInAppPurchaseResult
+    {
+        string ProductId { get; }
+
+        void FinishPurchase();
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class PlatformSpecificButton : MonoBehaviour {
+
+	[SerializeField]
+    bool enableAndroid;
+
+    [SerializeField]
+    bool enableApple = true;
+
+    void OnEnable()
+    {
+        gameObject.SetActive(enableAndroid);
+    }
+}
