@@ -58,6 +58,7 @@ namespace IAP
             AndroidInAppPurchaseManager.ActionProductPurchased += OnAndroidProductPurchased;
             AndroidInAppPurchaseManager.ActionProductConsumed += OnAndroidProductConsumed;
             AndroidInAppPurchaseManager.ActionBillingSetupFinished += OnBillingConnected;
+            SA.IOSNative.StoreKit.PaymentManager.OnTransactionComplete += OnAppleTransactionComplete;
             AndroidInAppPurchaseManager.Client.Connect();    
         }
 
