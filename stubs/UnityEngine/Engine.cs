@@ -109,8 +109,7 @@ namespace UnityEngine
             time += FrameLength * Time.timeScale;
             foreach (Coroutine c in coroutines.ToList())
             {
-                object wait = c.routine.Current;
-                AsyncOperation operation = wait as AsyncOperation;
+                AsyncOperation operation = c.routine.Current as AsyncOperation;
                 if (!c.done && (operation == null || operation.isDone) && time >= c.resumeAt - 1e-6)
                 {
                     Step(c);
