@@ -333,7 +333,6 @@ namespace UnityEngine
                     CopyFields(pair.Key, pair.Value, map);
                 }
             }
-            roots.Remove(copy);
             copy.transform.parentTransform = parent;
             if (parent != null)
             {
