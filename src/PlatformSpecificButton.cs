@@ -10,6 +10,6 @@ public class PlatformSpecificButton : MonoBehaviour {
 
     void OnEnable()
     {
-        gameObject.SetActive(enableAndroid);
+        gameObject.SetActive(Application.platform == RuntimePlatform.IPhonePlayer ? enableApple : enableAndroid);
     }
 }
