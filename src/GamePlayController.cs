@@ -122,15 +122,15 @@ public class GamePlayController : MonoBehaviour
         GameObject selectedHero = m_vehicles[UIManager.SharedInstance.CurrentSelectedHero];
         GameObject playerGO =  Instantiate(selectedHero, 
         spawnerTransform.position,
-        spawnerTransform.rotation) as GameObject;
+        spawnerTransform.rotation);
 
-        FindObjectOfType<RCC_Camera>().SetPlayerCar(playerGO as GameObject);
+        FindObjectOfType<RCC_Camera>().SetPlayerCar(playerGO);
 
         Instantiate(m_finishLine, 
         finishTransform.position,
         finishTransform.rotation);
 
-        GameObject arrowGO = Instantiate(m_arrow, playerGO.transform) as GameObject;
+        GameObject arrowGO = Instantiate(m_arrow, playerGO.transform);
         arrowGO.GetComponent<ArrowDirection>().SetTarget(finishTransform);
         //Timer Init
         

@@ -42,7 +42,7 @@ public class GenericPopup : MonoBehaviour {
     public GameObject Create(string title, string message, string firstButtonText, System.Action<GameObject> onFirstButton,
         string secondButtonText, System.Action<GameObject> onSecondButton, string popupName)
     {
-        GameObject popup = Instantiate(popupPrefab, transform) as GameObject;
+        GameObject popup = Instantiate(popupPrefab, transform);
         if (popupName != string.Empty)
         {
             popup.name = popupName;

@@ -324,7 +324,7 @@ public class UIManager : MonoBehaviour {
     {
         for(int i = 0; i< numberOfLevels; i++)
         {
-            GameObject temp = Instantiate(levelPrefab, levelsParent) as GameObject;
+            GameObject temp = Instantiate(levelPrefab, levelsParent);
             temp.name = (i+1).ToString();
             temp.transform.localScale = Vector3.one;
             temp.transform.localPosition = Vector3.zero;
