@@ -102,12 +102,12 @@ namespace IAP
             }
         }
 
-        public IAPProduct GetProductDetails(string produceID)
+        public IAPProduct GetProductDetails(string productID)
         {
                 GoogleProductTemplate product = null;
                 foreach(GoogleProductTemplate tmpProduct in AndroidInAppPurchaseManager.Client.Inventory.Products)
                 {
-                    if (tmpProduct.SKU.Equals(produceID))
+                    if (tmpProduct.SKU.Equals(productID))
                     {
                         product = tmpProduct;
                         break;
@@ -117,7 +117,7 @@ namespace IAP
                 IAPProduct tmp = new IAPProduct();
                 if (product != null)
                 {
-                    tmp.productId = produceID;
+                    tmp.productId = productID;
                     tmp.title = product.Title;
                     tmp.description = product.Description;
                     tmp.price = product.Price;
@@ -138,13 +138,13 @@ namespace IAP
             AndroidInAppPurchaseManager.ActionBillingSetupFinished -= OnBillingConnected;
 
             if(result.IsSuccess) {
-                AndroidInAppPurchaseManager.ActionRetrieveProducsFinished += OnRetrieveAndroidProductsFinised;
+                AndroidInAppPurchaseManager.ActionRetrieveProducsFinished += OnRetrieveAndroidProductsFinished;
                 AndroidInAppPurchaseManager.Client.RetrieveProducDetails();
             } 
         }
 
-        void OnRetrieveAndroidProductsFinised(BillingResult result) {
-            AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= OnRetrieveAndroidProductsFinised;
+        void OnRetrieveAndroidProductsFinished(BillingResult result) {
+            AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= OnRetrieveAndroidProductsFinished;
 
             if(result.IsSuccess) {
                 m_isInit = true;
