@@ -85,8 +85,8 @@ public class GamePlayController : MonoBehaviour
             UIManager.SharedInstance.UnlockedLevelNumber++;
         }
 
-        int rePoints = 1000 + (((500 * m_timeLeft )/7));
-        UIManager.SharedInstance.ShowGameClear(rePoints);
+        int rewardPoints = 1000 + (((500 * m_timeLeft )/7));
+        UIManager.SharedInstance.ShowGameClear(rewardPoints);
 
         //To disable controls
         brakeBtn.pressing = true;

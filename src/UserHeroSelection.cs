@@ -109,7 +109,7 @@ public class UserHeroSelection : MonoBehaviour {
             userHeroes = new GameObject[repoTransform.childCount];
             for(int i = 0; i< userHeroes.Length; i++)
             {
-                userHeroes[i] = repoTransform.transform.GetChild(i).gameObject;
+                userHeroes[i] = repoTransform.GetChild(i).gameObject;
             }
         }
     }
@@ -136,13 +136,13 @@ public class UserHeroSelection : MonoBehaviour {
         if (UserHeroController.SharedInstance.IsUserHeroUnlocked(selectedHero))
         {
             selectButton.interactable = true;
-            unlockButton.gameObject.SetActive(false);
+            unlockButton.SetActive(false);
         }
         
         else
         {
             selectButton.interactable = false;
-            unlockButton.gameObject.SetActive(true);
+            unlockButton.SetActive(true);
         }
 
         // Only unlocked heroes are saved as the selection, so a locked hero on screen never
