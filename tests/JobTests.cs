@@ -2,14 +2,14 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One short test a job of the design's list, through the example's start.</summary>
+/// <summary>One short test for each thing the game does, through the example's start.</summary>
 public class JobTests : GameTest
 {
     const string Interstitial = "[ads] interstitial shown";
     const string VideoInterstitial = "[ads] video interstitial shown";
 
     [Fact]
-    public void Job01_LaunchShowsTheMainMenuWithSavedCashMusicBannerAndIAP()
+    public void LaunchShowsTheMainMenuWithSavedCashMusicBannerAndIAP()
     {
         Saved("_cash", 1500);
         Assert.True(Active("MainMenu"));
@@ -22,7 +22,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job02_PlayOpensTheHeroMenuWithAVideoInterstitial()
+    public void PlayOpensTheHeroMenuWithAVideoInterstitial()
     {
         Assert.Contains(VideoInterstitial, Run("click Play"));
         Assert.True(Active("HeroMenu"));
@@ -30,14 +30,14 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job03_MoreGamesAndLikeUsOpenTheDeveloperPage()
+    public void MoreGamesAndLikeUsOpenTheDeveloperPage()
     {
         Assert.Contains("[url] opened market://dev?id=Example+Games+Studio", Run("click MoreGames"));
         Assert.Contains("[url] opened market://dev?id=Example+Games+Studio", Run("click LikeUs"));
     }
 
     [Fact]
-    public void Job04_EarnCashAddsTheRewardedVideosReward()
+    public void EarnCashAddsTheRewardedVideosReward()
     {
         Assert.Contains("rewarded video shown", Run("click EarnCash"));
         Assert.Equal(AdmobPlugin.RewardAmount, PlayerPrefs.GetInt("_cash"));
@@ -45,7 +45,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job05_RateUsSavesRatedOrDeclinedButNotRemind()
+    public void RateUsSavesRatedOrDeclinedButNotRemind()
     {
         Assert.Contains("[rate dialog] Like this game?", Run("click RateUs"));
         Run("answer REMIND");
@@ -56,7 +56,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job06_NoAdsOnTheUnpaidStoreKeepsTheAds()
+    public void NoAdsOnTheUnpaidStoreKeepsTheAds()
     {
         Assert.Contains("InApp Purchase Failed. Reason = Billing unavailable", Run("click NoAds"));
         Assert.Equal(0, PlayerPrefs.GetInt("noads"));
@@ -64,7 +64,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job06_NoAdsPaidRemovesBannerAndInterstitials()
+    public void NoAdsPaidRemovesBannerAndInterstitials()
     {
         Run("click NoAds");
         Paid(Scenes.Skus[0]);
@@ -76,7 +76,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job07_RestoreAwardsRestoredItemsAndNothingOnTheUnpaidStore()
+    public void RestoreAwardsRestoredItemsAndNothingOnTheUnpaidStore()
     {
         Assert.Contains("[storekit] restoring 0 purchases", Run("call UIManager.OnRestoreClicked"));
         Assert.Equal(0, PlayerPrefs.GetInt("noads"));
@@ -86,7 +86,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job08_CarouselWrapsAndLocksSelectOnLockedHeroes()
+    public void CarouselWrapsAndLocksSelectOnLockedHeroes()
     {
         Run("click Play", "click PreviousHero");
         Assert.True(Active("Hero4") && !Active("Hero1"));
@@ -99,7 +99,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job09_UnlockByCashTakesThePriceAndSavesTheUnlock()
+    public void UnlockByCashTakesThePriceAndSavesTheUnlock()
     {
         Saved("_cash", 800);
         Run("click Play", "click NextHero", "click Unlock");
@@ -110,7 +110,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job09_OutOfCashPopupCancelsOrPlaysAVideo()
+    public void OutOfCashPopupCancelsOrPlaysAVideo()
     {
         Run("click Play", "click NextHero", "click Unlock");
         Assert.Equal("Out of Cash!", Label("Title"));
@@ -122,7 +122,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job10_HeroMenuToLevelsAndBackWithInterstitials()
+    public void HeroMenuToLevelsAndBackWithInterstitials()
     {
         Run("click Play", "click Select");
         Assert.True(Active("LevelsMenu") && !Active("HeroMenu"));
@@ -133,7 +133,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job11_LevelsMenuOpensOnlyUnlockedLevels()
+    public void LevelsMenuOpensOnlyUnlockedLevels()
     {
         Saved("_lvlUnlocked", 2);
         Run("click Play", "click Select");
@@ -146,7 +146,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job12_PlayingPutsTheSelectedCarAtTheSpawnAndTheArrowOnTheFinish()
+    public void PlayingPutsTheSelectedCarAtTheSpawnAndTheArrowOnTheFinish()
     {
         PlayerPrefs.SetInt("_isHeroUnlocked1", 1);
         Saved("_selectedUserHero", 1);
@@ -163,7 +163,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job13_WinningPaysForTimeLeftAndUnlocksTheNextLevel()
+    public void WinningPaysForTimeLeftAndUnlocksTheNextLevel()
     {
         StartLevel(1);
         string win = Run("wait 7", "finish");
@@ -176,7 +176,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job14_LosingWhenTimeRunsOut()
+    public void LosingWhenTimeRunsOut()
     {
         StartLevel(1);
         Find("Gas").GetComponent<RCC_UIController>().pressing = true;
@@ -189,7 +189,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job15_ExtraTimeGivesHalfTheLevelTimeAndTheFinishWorksAgain()
+    public void ExtraTimeGivesHalfTheLevelTimeAndTheFinishWorksAgain()
     {
         StartLevel(1);
         Run("wait 60", "finish", "click ExtraTime");
@@ -203,7 +203,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job16_PauseFreezesTimeAndResumeSetsItGoing()
+    public void PauseFreezesTimeAndResumeSetsItGoing()
     {
         StartLevel(1);
         Assert.Contains(Interstitial, Run("click Pause"));
@@ -216,7 +216,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job17_RestartLoadsTheLevelWithAFullTimer()
+    public void RestartLoadsTheLevelWithAFullTimer()
     {
         StartLevel(1);
         Run("wait 5", "click Pause", "click Restart");
@@ -228,7 +228,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job18_MainMenuFromALevelAndTheCarouselOnTheNewScene()
+    public void MainMenuFromALevelAndTheCarouselOnTheNewScene()
     {
         StartLevel(1);
         string back = Run("click Pause", "click MainMenu");
@@ -240,7 +240,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job19_PlayNextLoadsTheNextLevel()
+    public void PlayNextLoadsTheNextLevel()
     {
         StartLevel(1);
         Run("finish", "click PlayNext");
@@ -250,7 +250,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job20_NotificationsAreScheduledInTheBackgroundAndCancelledBack()
+    public void NotificationsAreScheduledInTheBackgroundAndCancelledBack()
     {
         string pause = Run("pause");
         Assert.Contains("'Your car is waiting' 'Come back and race!' in 3600 s (icon default, sound default, vibration off, picture notification_picture)", pause);
@@ -263,14 +263,14 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job21_ShareWithAndWithoutAnImage()
+    public void ShareWithAndWithoutAnImage()
     {
         Assert.Contains("[share] 'My score' 'I won'", Run("call SocialSharingManager.ShowNativeShareDialog \"My score\" \"I won\""));
         Assert.Contains("[share] 'Score' 'Won' with image shot.png", Run("call SocialSharingManager.ShowNativeShareDialog Score Won shot.png"));
     }
 
     [Fact]
-    public void Job22_IAPCallsReadProductsAndConsumePaidConsumables()
+    public void IAPCallsReadProductsAndConsumePaidConsumables()
     {
         Assert.Contains("= True", Run("call IAPController.IsIAPInitialized"));
         Assert.Contains("productId = " + Scenes.Skus[0], Run("call IAPController.GetProductDetails 0"));
@@ -283,7 +283,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job23_MusicCalls()
+    public void MusicCalls()
     {
         Assert.Contains("[audio] music menu_music paused", Run("call AudioManager.PauseBGMusic"));
         Assert.Contains("[audio] music menu_music stopped", Run("call AudioManager.StopBGMusic"));
@@ -292,7 +292,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job24_ProgressSurvivesARestart()
+    public void ProgressSurvivesARestart()
     {
         Saved("_cash", 600);
         StartLevel(1);

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules and error paths that the jobs rest on.</summary>
+/// <summary>The rules and error paths that the game rests on.</summary>
 public class RuleTests : GameTest
 {
     static bool Unlock(int hero, HeroUnlockCriteria expectedFailure)
